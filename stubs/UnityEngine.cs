@@ -81,10 +81,6 @@ namespace UnityEngine
         {
             Component copy = (Component)MemberwiseClone();
             copy.gameObject = owner;
-            if (copy is MonoBehaviour behaviour)
-            {
-                behaviour.awoken = behaviour.started = false;
-            }
             return copy;
         }
     }
