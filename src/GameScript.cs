@@ -49,8 +49,8 @@ public class GameScript : MonoBehaviour
     /// <summary>
     /// Times since level load at which the next spawn happens; blue first at 1 s, red at 0.75 s.
     /// </summary>
-    private float blueGenInterval = 1f;
-    private float redGenInterval = 0.75f;
+    private float nextBlueGenTime = 1f;
+    private float nextRedGenTime = 0.75f;
 
     private float speed = 5f;
 
@@ -189,7 +189,7 @@ public class GameScript : MonoBehaviour
 
         // At most one blue spawn per frame; each spawn pushes the next 0.75 s later, e.g. 1, 1.75,
         // 2.5 s.
-        if(Time.timeSinceLevelLoad >= blueGenInterval)
+        if(Time.timeSinceLevelLoad >= nextBlueGenTime)
         {
             // Integer Range excludes the upper bound, so this is 0 or 1 and bluePosList needs at
             // least two entries.
@@ -209,11 +209,11 @@ public class GameScript : MonoBehaviour
                     blueObstacle.transform.position = bluePosList[selectBluePos].transform.position + new Vector3(0,0,-90);
                     break;
             }
-            blueGenInterval += 0.75f;
+            nextBlueGenTime += 0.75f;
         }
 
         // Same as blue, offset by 0.25 s: red spawns at 0.75, 1.5, 2.25 s.
-        if(Time.timeSinceLevelLoad >= redGenInterval)
+        if(Time.timeSinceLevelLoad >= nextRedGenTime)
         {
             selectRedPos = Random.Range(0, 2);
             selectRedPattern = Random.Range(0, 2);
@@ -230,7 +230,7 @@ public class GameScript : MonoBehaviour
                     redObstacle.transform.position = redPosList[selectRedPos].transform.position + new Vector3(0,0,-90);
                     break;
             }
-            redGenInterval += 0.75f;
+            nextRedGenTime += 0.75f;
         }
     }
 
