@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The jobs of ../shared/jobs.md on the scenes that example/ builds; the engine's state is static.
+/// One test per job of the game, on the scenes that example/ builds; the engine's state is static.
 /// </summary>
 public class GameTests
 {
